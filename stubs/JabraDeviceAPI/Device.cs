@@ -86,7 +86,7 @@ namespace JabraDeviceAPI
         Headset Open()
         {
             if (closed)
-                throw new ObjectDisposedException("Device " + DeviceHandle);
+                throw new InvalidOperationException("Device " + DeviceHandle + " is closed");
             return headset;
         }
     }
