@@ -53,7 +53,7 @@ namespace JabraDeviceAPI
             }
         }
 
-        public bool IsParameterSupported(int parameterId)
+        internal bool IsParameterSupported(int parameterId)
         {
             lock (this)
                 return values.ContainsKey(parameterId);
