@@ -352,9 +352,25 @@ namespace ValmeRen.Tests
             AssertNoMoreSets(handle, GNDeviceParameters.LED_OFF_HOOK, 1000);
         }
 
+        static void SetRejectIncomingCallsBeforeConnect()
+        {
+            new JabraComObject().SetRejectIncomingCalls();
+        }
+
         [Fact]
         public void GN8120FlashesWhileRingingAndOnHoldAndRejectsWithMute()
         {
+            // in a fresh domain the connector has never been connected
+            AppDomain domain = AppDomain.CreateDomain("unconnected", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.DoCallBack(SetRejectIncomingCallsBeforeConnect);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+
             int handle = Attach("GN8120", GN8120Parameters());
             Connect();
             object device = DeviceOf(handle);

@@ -11,7 +11,7 @@ namespace ValmeRen
     {
         private static bool connecting;
         private static List<int> attachedDeviceHandles;
-        private static List<IDevice> availableDevices;
+        private static List<IDevice> availableDevices = new List<IDevice>();
         private static SoftphoneCapabilityFlags softphoneCapabilityFlags = SoftphoneCapabilityFlags.All;
         private static ShutdownNotificationDelegate m_shutdownHandler;
         private static DeviceAttachedDelegate m_deviceAttachedHandler;
