@@ -113,15 +113,15 @@ namespace JabraComComponent
 
         public int GetNumberOfAvailableDevices()
         {
-            IDevice[] localDevice = DeviceServiceConnector.GetAvailableDevices();
-            Trace.Write("JabraComObject Number of Available Devices : " + localDevice.Length.ToString());
-            return (localDevice.Length);
+            IDevice[] devices = DeviceServiceConnector.GetAvailableDevices();
+            Trace.Write("JabraComObject Number of Available Devices : " + devices.Length);
+            return devices.Length;
         }
 
         public Object GetAvailableDevice(int index)
         {
-            IDevice[] localDevice = DeviceServiceConnector.GetAvailableDevices();
-            return (localDevice[index]);
+            IDevice[] devices = DeviceServiceConnector.GetAvailableDevices();
+            return devices[index];
         }
 
         public String GetDeviceServiceVersion()
