@@ -78,8 +78,7 @@ namespace ValmeRen
                 {
                     foreach (IDevice dev in availableDevices)
                     {
-                        GenericDevice d = dev as GenericDevice;
-                        d.SetSoftphoneCapabilities(softphoneCapabilityFlags);
+                        ((GenericDevice)dev).SetSoftphoneCapabilities(softphoneCapabilityFlags);
                     }
                 }
             }
@@ -138,8 +137,7 @@ namespace ValmeRen
 
                 if (newDevice != null)
                 {
-                    GenericDevice gd = newDevice as GenericDevice;
-                    gd.SetSoftphoneCapabilities(softphoneCapabilityFlags);
+                    ((GenericDevice)newDevice).SetSoftphoneCapabilities(softphoneCapabilityFlags);
 
                     lock (availableDevices)
                         availableDevices.Add(newDevice);
