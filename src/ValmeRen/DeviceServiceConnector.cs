@@ -38,10 +38,7 @@ namespace ValmeRen
             else
                 attachedDeviceHandles.Clear();
 
-            if(availableDevices == null)
-                availableDevices = new List<IDevice>();
-            else
-                availableDevices.Clear();
+            availableDevices.Clear();
 
             // wait for device attached events to be handled before returning
             connecting = true;
